@@ -2,6 +2,7 @@
 // what it produces.
 using System.Reflection;
 using CALMENO.Indicators.CaseyCP;
+using CALMENO.Strategies.LongRSIMeanReversionStrategy;
 using Tickblaze.Scripts.Api.Attributes;
 using Tickblaze.Scripts.Api.Bases;
 using Tickblaze.Scripts.Api.Models;
@@ -11,7 +12,8 @@ if (args.Length == 0)
 
 var bars = new BarSeries(File.ReadLines(args[0]).Select(double.Parse));
 var oscillator = new CaseyCP_Oscillator();
-Script[] scripts = [oscillator];
+var strategy = new LongRSIMeanReversionStrategy();
+Script[] scripts = [oscillator, strategy];
 
 // Each setting goes to the [Parameter] of that name, within its [NumericRange], as the platform's
 // settings do. Every parameter of these scripts is a whole number.
@@ -36,6 +38,12 @@ for (var index = 0; index < bars.Count; index++)
     var colour = oscillator.Result.Colors.TryGetValue(index, out var color) ? color.ToString() : "";
     Console.WriteLine($"{index},{bars[index].Close},{oscillator[index].ToString($"F{oscillator.ScalePrecision}")},{colour}");
 }
+
+strategy.Run(bars);
+Console.WriteLine();
+Console.WriteLine("entry bar,entry price,exit bar,exit price,quantity,reason");
+foreach (var trade in strategy.Trades)
+    Console.WriteLine($"{trade.Entry.EntryBar},{trade.Entry.EntryPrice},{trade.ExitBar},{trade.ExitPrice},{trade.Entry.Quantity},{trade.Comment}");
 
 return 0;
 

@@ -5,4 +5,14 @@ namespace Tickblaze.Scripts.Api.Enums
     {
         DottedPoint,
     }
+
+    public enum OrderAction
+    {
+        Buy,
+    }
+
+    public enum OrderDirection
+    {
+        Long,
+    }
 }

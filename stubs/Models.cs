@@ -70,4 +70,9 @@ namespace Tickblaze.Scripts.Api.Models
 
         public Bar this[int index] => new(Close[index]);
     }
+
+    public sealed record Position(OrderDirection Direction, int EntryBar, double EntryPrice, int Quantity);
+
+    // A closed trade, kept by the stand-in for the caller to read.
+    public sealed record Trade(Position Entry, int ExitBar, double ExitPrice, string Comment);
 }
