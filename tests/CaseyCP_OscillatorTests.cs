@@ -16,12 +16,12 @@ namespace CALMENO.Tests
         [Fact]
         public void PlotsZeroWhileWarmingUpThenTheAverageOfTheChangesPlacedInTheirRange()
         {
-            // Warm-up is bars 0 to 3. Changes: bar 4 +0.1 (top of 0, 0.1: 100), bar 5 -0.1
-            // (bottom of 0.1, -0.1: 0), bar 6 +0.05 (top of -0.1, 0.05: 100); each averaged over
-            // three bars, the unset bar 3 counting as 0.
+            // Warm-up is bars 0 to 3, yet its changes count. Changes -0.1, +1/3, -1/6, +0.1, -0.1,
+            // +0.05 from bar 1: each the top (100) or bottom (0) of itself and the one before, so
+            // bars 2 to 6 give 100, 0, 100, 0, 100, each averaged over three bars.
             var oscillator = Run(2, 3, 100, 90, 120, 100, 110, 99, 103.95);
 
-            double[] expected = [0, 0, 0, 0, 100 / 3.0, 100 / 3.0, 200 / 3.0];
+            double[] expected = [0, 0, 0, 0, 200 / 3.0, 100 / 3.0, 200 / 3.0];
             for (var index = 0; index < expected.Length; index++)
                 Assert.Equal(expected[index], oscillator[index], 9);
         }

@@ -66,23 +66,15 @@ namespace CALMENO.Indicators.CaseyCP
         {
             _caseyC = new DataSeries();
             _value1 = new DataSeries();
-            // Calculation starts only after index exceeds the longer lookback, so every window
+            // The result starts only after index exceeds the longer lookback, so every window
             // below is full and Result[index - 1] exists.
             _barsRequiredToCalculate = Math.Max(Lookback, SmoothLookback);
         }
 
         protected override void Calculate(int index)
         {
-            // Not enough bars => handle early exit logic
-            if (index <= _barsRequiredToCalculate)
-            {
-                // Early bars plot zero, which sits below the oversold level.
-                Result[index] = 0;
-                return;
-            }
-
             double value2 = 0;
-            if (Bars[index - 1].Close != 0)
+            if (index > 0 && Bars[index - 1].Close != 0)
             {
                 // When the previous close is zero this bar's change is left unset, so it keeps
                 // whatever the series holds by default and still enters the range and average.
@@ -103,6 +95,14 @@ namespace CALMENO.Indicators.CaseyCP
                 value2 = ((_value1![index] - lowestVal) / (highestVal - lowestVal)) * 100;
 
             _caseyC![index] = value2;
+
+            // Not enough bars => handle early exit logic
+            if (index <= _barsRequiredToCalculate)
+            {
+                // Early bars plot zero, which sits below the oversold level.
+                Result[index] = 0;
+                return;
+            }
 
             // final smoothing
             Result[index] = SMA(index, SmoothLookback);
