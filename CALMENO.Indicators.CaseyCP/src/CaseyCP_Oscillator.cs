@@ -38,7 +38,7 @@ namespace CALMENO.Indicators.CaseyCP
 
         private int _barsRequiredToCalculate;
         private DataSeries? _caseyC = null;
-        private DataSeries? _value1 = null;
+        private DataSeries? _change = null;
 
         #endregion
 
@@ -65,7 +65,7 @@ namespace CALMENO.Indicators.CaseyCP
         protected override void Initialize()
         {
             _caseyC = new DataSeries();
-            _value1 = new DataSeries();
+            _change = new DataSeries();
             // The result starts only after index exceeds the longer lookback, so every window
             // below is full and Result[index - 1] exists.
             _barsRequiredToCalculate = Math.Max(Lookback, SmoothLookback);
@@ -73,12 +73,12 @@ namespace CALMENO.Indicators.CaseyCP
 
         protected override void Calculate(int index)
         {
-            double value2 = 0;
+            double caseyC = 0;
             if (index > 0 && Bars[index - 1].Close != 0)
             {
                 // When the previous close is zero this bar's change is left unset, so it keeps
                 // whatever the series holds by default and still enters the range and average.
-                _value1![index] = (Bars[index].Close - Bars[index - 1].Close)
+                _change![index] = (Bars[index].Close - Bars[index - 1].Close)
                                   / Bars[index - 1].Close;
             }
 
@@ -90,11 +90,11 @@ namespace CALMENO.Indicators.CaseyCP
 
             // compute C%
             if (highestVal - lowestVal == 0)
-                value2 = 0;
+                caseyC = 0;
             else
-                value2 = ((_value1![index] - lowestVal) / (highestVal - lowestVal)) * 100;
+                caseyC = ((_change![index] - lowestVal) / (highestVal - lowestVal)) * 100;
 
-            _caseyC![index] = value2;
+            _caseyC![index] = caseyC;
 
             // Not enough bars => handle early exit logic
             if (index <= _barsRequiredToCalculate)
@@ -131,7 +131,7 @@ namespace CALMENO.Indicators.CaseyCP
         }
 
         /// <summary>
-        /// Highest value of <see cref="_value1"/> in the lookback window.
+        /// Highest value of <see cref="_change"/> in the lookback window.
         /// </summary>
         private double HighestT(int index, int period)
         {
@@ -141,15 +141,15 @@ namespace CALMENO.Indicators.CaseyCP
 
             for (int i = 0; i < actualCount; i++)
             {
-                if (_value1![index - i] > maxVal)
-                    maxVal = _value1[index - i];
+                if (_change![index - i] > maxVal)
+                    maxVal = _change[index - i];
             }
 
             return maxVal;
         }
 
         /// <summary>
-        /// Lowest value of <see cref="_value1"/> in the lookback window.
+        /// Lowest value of <see cref="_change"/> in the lookback window.
         /// </summary>
         private double LowestT(int index, int period)
         {
@@ -159,8 +159,8 @@ namespace CALMENO.Indicators.CaseyCP
 
             for (int i = 0; i < actualCount; i++)
             {
-                if (_value1![index - i] < minVal)
-                    minVal = _value1[index - i];
+                if (_change![index - i] < minVal)
+                    minVal = _change[index - i];
             }
 
             return minVal;
