@@ -11,7 +11,7 @@ namespace CALMENO.Strategies.LongRSIMeanReversionStrategy
     {
         private RelativeStrengthIndex? _rsiEntry;
         private RelativeStrengthIndex? _rsiExit;
-        private int _entryIndex;
+        private int _barsUntilExit;
 
         [NumericRange(1, int.MaxValue, 1)]
         [Parameter("RSI Entry Period")]
@@ -78,15 +78,15 @@ namespace CALMENO.Strategies.LongRSIMeanReversionStrategy
             // The bar countdown runs only while long and before the exit checks. With 6 bars, an
             // entry on bar N reaches 0 and closes on bar N+6. With 0 bars, it closes on the next
             // bar held long.
-            if (Position?.Direction == OrderDirection.Long && _entryIndex > 0)
-                _entryIndex--;
+            if (Position?.Direction == OrderDirection.Long && _barsUntilExit > 0)
+                _barsUntilExit--;
 
             // This is a downward cross: the previous entry RSI was at or above the level and the
             // current one is below it. It buys only when flat.
             if (rsiEntry[1] >= RsiEntryValue && RsiEntryValue > rsiEntry[0] && Position == null)
             {
                 ExecuteMarketOrder(OrderAction.Buy, PositionSize);
-                _entryIndex = ExitNumberOfBars;
+                _barsUntilExit = ExitNumberOfBars;
             }
             else if (rsiExit[1] <= RsiExitValue && RsiExitValue < rsiExit[0])
             {
@@ -95,10 +95,10 @@ namespace CALMENO.Strategies.LongRSIMeanReversionStrategy
                     ClosePosition("Exit RSI Mean Reversion");
                     // Reset the countdown so the time exit does not carry over to a later
                     // position.
-                    _entryIndex = 0;
+                    _barsUntilExit = 0;
                 }
             }
-            else if (Position?.Direction == OrderDirection.Long && _entryIndex == 0)
+            else if (Position?.Direction == OrderDirection.Long && _barsUntilExit == 0)
             {
                 ClosePosition("Exit RSI Mean Reversion Bars");
             }
